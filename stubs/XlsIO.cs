@@ -127,13 +127,14 @@ namespace Syncfusion.XlsIO
             foreach (var cell in Cells)
             {
                 var row = sheet.GetRow(cell.Key.Row) ?? sheet.CreateRow(cell.Key.Row);
+                var target = row.CreateCell(cell.Key.Column);
                 if (cell.Value is double number)
                 {
-                    row.CreateCell(cell.Key.Column).SetCellValue(number);
+                    target.SetCellValue(number);
                 }
                 else
                 {
-                    row.CreateCell(cell.Key.Column).SetCellValue((string)cell.Value);
+                    target.SetCellValue((string)cell.Value);
                 }
             }
             foreach (int column in autofitColumns)
