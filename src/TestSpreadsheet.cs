@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Windows.Storage;
 using Windows.Storage.Pickers;
@@ -24,7 +25,7 @@ namespace WindowsRuntimeComponent1
 
         public static IAsyncOperation<string> SaveSpreadsheet()
         {
-            return Task.Run(async () =>
+            return AsyncInfo.Run(async (token) =>
             {
                 ExcelEngine excelEngine = new ExcelEngine();
                 excelEngine.Excel.DefaultVersion = ExcelVersion.Excel2016;
@@ -61,7 +62,7 @@ namespace WindowsRuntimeComponent1
                 await workbook.SaveAsAsync(storageFile);
 
                 return "Excel file is created at " + storageFile.Path;
-            }).AsAsyncOperation<string>();
+            });
         }
     }
 }

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.Storage;
@@ -32,6 +33,14 @@ namespace System.Runtime.InteropServices.WindowsRuntime
         }
 
         public TaskAwaiter<TResult> GetAwaiter() => task.GetAwaiter();
+    }
+
+    public static class AsyncInfo
+    {
+        public static IAsyncOperation<TResult> Run<TResult>(Func<CancellationToken, Task<TResult>> taskProvider)
+        {
+            return new TaskAsyncOperation<TResult>(taskProvider(CancellationToken.None));
+        }
     }
 }
 
@@ -170,6 +179,7 @@ namespace Windows.Storage.Pickers
     public enum PickerLocationId { DocumentsLibrary }
 
     // The host's save dialog: reads a file name from standard input; an empty line or the end of input cancels.
+    // Like the real one, it cannot be shown from a worker (thread-pool) thread.
     public sealed class FileSavePicker
     {
         public PickerLocationId SuggestedStartLocation { get; set; }
@@ -178,6 +188,11 @@ namespace Windows.Storage.Pickers
 
         public IAsyncOperation<StorageFile> PickSaveFileAsync()
         {
+            if (Thread.CurrentThread.IsThreadPoolThread)
+            {
+                throw new InvalidOperationException("The save picker must be shown from the UI thread.");
+            }
+
             return Task.Run(async () =>
             {
                 Console.Write("Save as: ");

@@ -1,6 +1,7 @@
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
+using Windows.Foundation;
 using WindowsRuntimeComponent1;
 using Xunit;
 
@@ -23,6 +24,16 @@ public sealed class SpreadsheetTests : IDisposable
 
     private string Documents(string name) => Path.Combine(home, "Documents", name);
 
+    // Calls from the host's own thread, as from a UWP app's UI thread.
+    private static IAsyncOperation<string> FromHostThread(Func<IAsyncOperation<string>> call)
+    {
+        IAsyncOperation<string> operation = null;
+        var thread = new Thread(() => operation = call());
+        thread.Start();
+        thread.Join();
+        return operation;
+    }
+
     [Fact]
     public async Task TestSpreadsheetButtonPressAnswers()
     {
@@ -35,7 +46,7 @@ public sealed class SpreadsheetTests : IDisposable
         Console.SetIn(new StringReader("people\n"));
 
         string path = Documents("people.xlsx");
-        Assert.Equal("Excel file is created at " + path, await TestSpreadsheet.SaveSpreadsheet());
+        Assert.Equal("Excel file is created at " + path, await FromHostThread(TestSpreadsheet.SaveSpreadsheet));
 
         using var workbook = WorkbookFactory.Create(path);
         Assert.IsType<XSSFWorkbook>(workbook);
@@ -55,7 +66,7 @@ public sealed class SpreadsheetTests : IDisposable
     {
         Console.SetIn(new StringReader("\n"));
 
-        Assert.Equal("Excel file was not saved", await TestSpreadsheet.SaveSpreadsheet());
+        Assert.Equal("Excel file was not saved", await FromHostThread(TestSpreadsheet.SaveSpreadsheet));
         Assert.False(Directory.Exists(Path.Combine(home, "Documents")));
     }
 
