@@ -13,8 +13,7 @@ namespace WindowsRuntimeComponent1
         {
             return Task.Run(async () =>
             {
-                string result = await SaveSpreadsheet();
-                return result;
+                return await SaveSpreadsheet();
             }).AsAsyncOperation<string>();
         }
 
@@ -39,8 +38,7 @@ namespace WindowsRuntimeComponent1
 
                     bool success = await workbook.SaveAsAsync(file, ExcelSaveType.SaveAsXLS);
 
-                string outcome = success.ToString();
-                return outcome;
+                return success.ToString();
             }).AsAsyncOperation<string>();
         }
 
